@@ -6,7 +6,6 @@ using System.IO;
 using MelviTor.Synxis.Models;
 using MelviTor.Synxis.Templates;
 using SytaTro;
-using MelviTor.Synxis.Maps;
 using System.Text.RegularExpressions;
 
 namespace MelviTor.Synxis.Helpers

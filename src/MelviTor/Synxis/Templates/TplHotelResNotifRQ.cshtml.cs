@@ -4,8 +4,6 @@ namespace MelviTor.Synxis.Templates
     using System.IO;
     using System.Linq;
     using MelviTor.Synxis.Models;
-    using MelviTor.Synxis.Utilities;
-    using MelviTor.Tools;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorTemplatePreprocessor", "2.6.0.0")]
     public class TplHotelResNotifRQ : TplHotelResNotifRQBase

@@ -3,7 +3,6 @@ namespace MelviTor.Synxis.Templates
     using System;
     using System.IO;
     using MelviTor.Synxis.Models;
-    using MelviTor.Synxis.Utilities;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorTemplatePreprocessor", "2.6.0.0")]
     public class TplPing : TplPingBase
