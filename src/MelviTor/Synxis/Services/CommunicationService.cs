@@ -58,8 +58,8 @@ namespace MelviTor.Synxis.Services
             // root is the SOAP envelope.
             var message = doc.DocumentElement.Name;
 
-            // This changes the caller's document in place, so each retry sends a document that has
-            // already been wrapped.
+            // A copy is wrapped, so the caller's document stays unwrapped for the next retry.
+            doc = (XmlDocument)doc.Clone();
             doc.InjectSoapEnveloppe();
 
             // A new HttpClient is created and disposed on every send, so no connection or header
