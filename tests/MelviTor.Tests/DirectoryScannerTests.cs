@@ -6,6 +6,7 @@ using Xunit;
 
 namespace MelviTor.Tests
 {
+    [Collection("LinkITConfig")]
     public class DirectoryScannerTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "scanner-" + Guid.NewGuid().ToString("N"));
