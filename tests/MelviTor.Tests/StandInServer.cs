@@ -26,14 +26,7 @@ namespace MelviTor.Tests
         {
             int port = FreePort();
             Url = $"http://localhost:{port}/";
-            var startInfo = new ProcessStartInfo("mono", $"\"{Path.Combine(WorkFolder.BinDir, "ReservationServer.exe")}\" {port} HOTEL1 hotel secret \"{pendingDir ?? Path.Combine(SamplesDir, "pending")}\" -busy {busy}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                StandardOutputEncoding = Encoding.UTF8,
-            };
-            startInfo.EnvironmentVariables["LANG"] = "C.UTF-8";
-            process = Process.Start(startInfo);
+            process = Process.Start(WorkFolder.MonoStartInfo("ReservationServer.exe", port, "HOTEL1", "hotel", "secret", pendingDir ?? Path.Combine(SamplesDir, "pending"), "-busy", busy));
             process.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
             process.BeginOutputReadLine();
             WaitFor("Serveur HOTEL1");

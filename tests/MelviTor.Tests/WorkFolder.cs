@@ -33,14 +33,8 @@ namespace MelviTor.Tests
         /// </summary>
         public string Run(params string[] args)
         {
-            var startInfo = new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(BinDir, "MelviTor.exe") }.Concat(args).Select(a => "\"" + a + "\"")))
-            {
-                WorkingDirectory = Root,
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                StandardOutputEncoding = Encoding.UTF8,
-            };
-            startInfo.EnvironmentVariables["LANG"] = "C.UTF-8";
+            var startInfo = MonoStartInfo("MelviTor.exe", args);
+            startInfo.WorkingDirectory = Root;
             using (var process = Process.Start(startInfo))
             {
                 string output = process.StandardOutput.ReadToEnd();
@@ -48,6 +42,21 @@ namespace MelviTor.Tests
                 Assert.True(process.ExitCode == 0, output);
                 return output;
             }
+        }
+
+        /// <summary>
+        /// Starts a program of the test output folder under Mono, its UTF-8 output redirected.
+        /// </summary>
+        public static ProcessStartInfo MonoStartInfo(string exeName, params object[] args)
+        {
+            var startInfo = new ProcessStartInfo("mono", string.Join(" ", new object[] { Path.Combine(BinDir, exeName) }.Concat(args).Select(a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                StandardOutputEncoding = Encoding.UTF8,
+            };
+            startInfo.EnvironmentVariables["LANG"] = "C.UTF-8";
+            return startInfo;
         }
 
         /// <summary>
