@@ -20,6 +20,7 @@ namespace ReservationServer
         static string hotelCode, userName, password;
         static int busy;
         static readonly List<XmlElement> pending = new List<XmlElement>();
+        static readonly HashSet<string> acknowledged = new HashSet<string>();
 
         static int Main(string[] args)
         {
@@ -104,13 +105,16 @@ namespace ReservationServer
 
                 case "OTA_HotelResNotifRQ":
                     string crs = First(message, "UniqueID")?.GetAttribute("ID");
-                    XmlElement resa = pending.FirstOrDefault(m => CrsNumber(m) == crs);
-                    if (resa == null)
+                    XmlElement resa = pending.FirstOrDefault(m => CrsNumbers(m).Contains(crs));
+                    if (resa == null || !acknowledged.Add(crs))
                     {
                         Console.WriteLine($"    réservation {crs} non en attente");
                         return $"<OTA_HotelResNotifRS xmlns=\"{OtaNs}\"><Warnings><Warning>Réservation non en attente: {SecurityElement.Escape(crs)}</Warning></Warnings></OTA_HotelResNotifRS>";
                     }
-                    pending.Remove(resa);
+                    if (CrsNumbers(resa).All(acknowledged.Contains))
+                    {
+                        pending.Remove(resa);
+                    }
                     Console.WriteLine($"    réservation {crs} acquittée, numéro PMS {First(message, "HotelReservationID")?.GetAttribute("ResID_Value")}");
                     return $"<OTA_HotelResNotifRS xmlns=\"{OtaNs}\"><Success /></OTA_HotelResNotifRS>";
 
@@ -146,11 +150,12 @@ namespace ReservationServer
         }
 
         /// <summary>
-        /// The CRS confirmation number of a pending message, as a UniqueID or a HotelReservationID.
+        /// The CRS confirmation numbers of the reservations of a pending message, as UniqueIDs or
+        /// HotelReservationIDs; the message stays pending until each of them is acknowledged.
         /// </summary>
-        static string CrsNumber(XmlElement message)
+        static IEnumerable<string> CrsNumbers(XmlElement message)
         {
-            return message.SelectSingleNode(".//*[@ID_Context='CrsConfirmNumber']/@ID | .//*[@ResID_SourceContext='CrsConfirmNumber']/@ResID_Value")?.Value;
+            return message.SelectNodes(".//*[@ID_Context='CrsConfirmNumber']/@ID | .//*[@ResID_SourceContext='CrsConfirmNumber']/@ResID_Value").Cast<XmlNode>().Select(n => n.Value).Distinct();
         }
 
         static string Error(string text)
