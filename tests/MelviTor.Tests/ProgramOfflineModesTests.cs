@@ -11,6 +11,7 @@ namespace MelviTor.Tests
     /// </summary>
     public class ProgramOfflineModesTests : IDisposable
     {
+        private static readonly XNamespace Ota = "http://www.opentravel.org/OTA/2006/01";
         private static readonly string[] Folders = { "ToSend", "Sent", "Response", "Error", "Processing", "Soap", "Incoming" };
         private readonly WorkFolder work = new WorkFolder();
 
@@ -70,11 +71,31 @@ namespace MelviTor.Tests
             Assert.Contains("3 résa(s) trouvée(s)", output);
             Assert.Contains("numéro PMS [101]", output);
             Assert.Contains("numéro PMS [PMS500]", output);
-            var statuses = Directory.GetFiles(work.Combine("Incoming")).Select(f => XDocument.Load(f).Root.Attribute("ResStatus").Value);
-            Assert.Equal(new[] { "Cancel", "Initiate", "Modify" }, statuses.OrderBy(s => s));
+            var files = Directory.GetFiles(work.Combine("Incoming")).Select(XDocument.Load).ToList();
+            Assert.Equal(new[] { "Cancel", "Initiate", "Modify" }, files.Select(f => f.Root.Attribute("ResStatus").Value).OrderBy(s => s));
             Assert.Empty(Directory.GetFiles(work.Combine("Processing")));
+            XElement globalInfo = files.Single(f => f.Root.Attribute("ResStatus").Value == "Initiate").Descendants(Ota + "ResGlobalInfo").Single();
+            Assert.Equal("484.00", globalInfo.Element(Ota + "Total").Attribute("AmountAfterTax").Value);
+            Assert.Equal("VI", globalInfo.Descendants(Ota + "PaymentCard").Single().Attribute("CardCode").Value);
 
             Assert.Contains("ERROR: Could not find file", work.Run("-testconvresa", "absent.xml"));
+        }
+
+        [Fact]
+        public void TestConvResa_ReadsReservationsThatLackOptionalParts()
+        {
+            work.Setup();
+            XDocument answer = XDocument.Load(Path.Combine(WorkFolder.BinDir, "Data", "OTA_HotelGetMsgRS.xml"));
+            XNamespace ns = answer.Root.Name.Namespace;
+            answer.Descendants(ns + "HotelResModify").Single().Element(ns + "ResGlobalInfo").Remove();
+            answer.Descendants(ns + "ResGuests").First().AddBeforeSelf(new XElement(ns + "Services", new XElement(ns + "Service",
+                new XElement(ns + "ServiceDetails", new XElement(ns + "GuestCounts", new XElement(ns + "GuestCount", new XAttribute("Count", "2")))))));
+            answer.Descendants(ns + "ResGlobalInfo").First().Add(new XElement(ns + "Profiles", new XElement(ns + "ProfileInfo",
+                new XElement(ns + "UniqueID", new XAttribute("Type", "5"), new XAttribute("ID", "AG42")), new XElement(ns + "Profile"))));
+            answer.Save(work.Combine("answer.xml"));
+
+            Assert.Contains("3 résa(s) trouvée(s)", work.Run("-testconvresa", "answer.xml", "100"));
+            Assert.Equal(3, Directory.GetFiles(work.Combine("Incoming")).Length);
         }
 
         [Fact]

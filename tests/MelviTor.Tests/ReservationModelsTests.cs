@@ -69,6 +69,15 @@ namespace MelviTor.Tests
         }
 
         [Fact]
+        public void GlobalInfo_ReadsItsTimeSpan()
+        {
+            var globalInfo = new MHotelGetMsgRS(LoadAnswer()).HotelReservations[0].ResGlobalInfo;
+
+            Assert.Equal(new DateTime(2027, 1, 10), globalInfo.Start);
+            Assert.Equal(new DateTime(2027, 1, 12), globalInfo.End);
+        }
+
+        [Fact]
         public void RoomStay_MergesRoomRatesPerUnitAndDropsRatesOutsideTheirRange()
         {
             MRoomStay stay = new MHotelGetMsgRS(LoadAnswer()).HotelReservations[0].RoomStays[0];

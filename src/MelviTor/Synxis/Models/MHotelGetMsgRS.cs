@@ -96,6 +96,7 @@ namespace MelviTor.Synxis.Models
                     {
                         var mHotelReservation = new MHotelReservation(resaCancel, ReservitStatus.Cancel);
                         // headers
+                        var timeStamp = new DateTime();
                         if (DateTime.TryParseExact(
                                 resaCancel.Attributes["TimeStamp"]?.Value ?? "",
                                 "yyyy-MM-ddTHH:mm:ss",
@@ -104,14 +105,11 @@ namespace MelviTor.Synxis.Models
                                 out var dtParsedTs
                             ))
                         {
-                            // This assigns the response object's own TimeStamp, so a cancel whose
-                            // stamp cannot be parsed takes the previous one or the construction
-                            // time.
-                            TimeStamp = dtParsedTs;
+                            timeStamp = dtParsedTs;
                         }
 
                         mHotelReservation.EchoToken = resaCancel.Attributes["EchoToken"]?.Value ?? "";
-                        mHotelReservation.TimeStamp = TimeStamp;
+                        mHotelReservation.TimeStamp = timeStamp;
                         this.HotelReservations.Add(mHotelReservation);
                     }
                 }

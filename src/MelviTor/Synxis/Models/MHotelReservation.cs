@@ -206,17 +206,14 @@ namespace MelviTor.Synxis.Models
 
                 resGI.Comment = nodeResGlobalInfo.SelectSingleNode("x:Comments/x:Comment/x:Text", xmlnsManager)?.InnerText.RemovePkgInfo() ?? "";
 
-                // This path has no "x:" prefix or namespace manager, so it only matches a TimeSpan
-                // element in no namespace. Start and End stay DateTime.MinValue when nothing is
-                // found.
-                var nodeTimeSpan = nodeResGlobalInfo.SelectSingleNode("TimeSpan");
+                // Start and End stay DateTime.MinValue when no TimeSpan is found.
+                var nodeTimeSpan = nodeResGlobalInfo.SelectSingleNode("x:TimeSpan", xmlnsManager);
 
                 resGI.Start = (nodeTimeSpan?.Attributes["Start"]?.Value ?? "").StrToDateTimeDef(DateTime.MinValue);
                 resGI.End = (nodeTimeSpan?.Attributes["End"]?.Value ?? "").StrToDateTimeDef(DateTime.MinValue);
 
-                // Despite the property name, this reads AmountBeforeTax. A missing or unparsable
-                // value gives 0.
-                resGI.TotalAmountAfterTaxes = (nodeResGlobalInfo.SelectSingleNode("x:Total/@AmountBeforeTax", xmlnsManager)?.InnerText ?? "").StrToDoubleDef(0);
+                // A missing or unparsable value gives 0.
+                resGI.TotalAmountAfterTaxes = (nodeResGlobalInfo.SelectSingleNode("x:Total/@AmountAfterTax", xmlnsManager)?.InnerText ?? "").StrToDoubleDef(0);
 
                 nodeResGlobalInfo.FindChilds("x:HotelReservationIDs/x:HotelReservationID", xmlnsManager, (node) =>
                 {
@@ -266,14 +263,14 @@ namespace MelviTor.Synxis.Models
                         var nodeUniqueID = node.SelectSingleNode("x:UniqueID", xmlnsManager);
 
                         // Unique ID
-                        profileInfo.UniqueID.ID = nodeUniqueID?.Attributes["ID"].Value ?? "";
-                        profileInfo.UniqueID.Type = nodeUniqueID?.Attributes["Type"].Value ?? "";
-                        profileInfo.UniqueID.ID_Context = nodeUniqueID?.Attributes["ID_Context"].Value ?? "";
+                        profileInfo.UniqueID.ID = nodeUniqueID?.Attributes["ID"]?.Value ?? "";
+                        profileInfo.UniqueID.Type = nodeUniqueID?.Attributes["Type"]?.Value ?? "";
+                        profileInfo.UniqueID.ID_Context = nodeUniqueID?.Attributes["ID_Context"]?.Value ?? "";
 
                         // Profile
                         var nodeProfile = node.SelectSingleNode("x:Profile", xmlnsManager);
 
-                        profileInfo.ProfileType = nodeProfile?.Attributes["ProfileType"].Value ?? "";
+                        profileInfo.ProfileType = nodeProfile?.Attributes["ProfileType"]?.Value ?? "";
 
                         var nodeCompanyName = nodeProfile?.SelectSingleNode("x:CompanyInfo/x:CompanyName", xmlnsManager);
 
@@ -378,9 +375,9 @@ namespace MelviTor.Synxis.Models
                 blocComment.Append($"Groupe : {string.Join(", ", lstGroup.ToArray())}\r\n");
             }
 
-            // Past this point a non-null ResGlobalInfo is required. It is set only for
-            // cancellations or when the message has a ResGlobalInfo element; otherwise this line
-            // throws a NullReferenceException.
+            // ResGlobalInfo is set only for cancellations or when the message has a ResGlobalInfo
+            // element; otherwise an empty one takes the note.
+            this.ResGlobalInfo = this.ResGlobalInfo ?? new MResGlobalInfo();
             this.ResGlobalInfo.Comment = this.ResGlobalInfo.Comment ?? "";
 
             // The separator is added only when a comment already exists, so the note never starts
@@ -429,6 +426,7 @@ namespace MelviTor.Synxis.Models
                 item.Customer.AddressLine = profileInfo.SelectSingleNode("x:Profile/x:Customer/x:Address/x:AddressLine", xmlnsManager)?.InnerText ?? "";
                 item.Customer.CityName = profileInfo.SelectSingleNode("x:Profile/x:Customer/x:Address/x:CityName", xmlnsManager)?.InnerText ?? "";
                 item.Customer.CountryName = profileInfo.SelectSingleNode("x:Profile/x:Customer/x:Address/x:CountryName", xmlnsManager)?.InnerText ?? "";
+                item.Customer.CountryCode = profileInfo.SelectSingleNode("x:Profile/x:Customer/x:Address/x:CountryName/@Code", xmlnsManager)?.InnerText ?? item.Customer.CountryName;
                 item.Customer.PostalCode = profileInfo.SelectSingleNode("x:Profile/x:Customer/x:Address/x:PostalCode", xmlnsManager)?.InnerText ?? "";
             }
 
@@ -499,6 +497,7 @@ namespace MelviTor.Synxis.Models
             public string AddressLine { get; set; } = "";
             public string CityName { get; set; } = "";
             public string CountryName { get; set; } = "";
+            public string CountryCode { get; set; } = "";
             public string PostalCode { get; set; } = "";
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using SytaTro;
 
@@ -68,9 +69,8 @@ namespace MelviTor.Synxis.Models
                     guestPrice.AmountBeforeTax = nodeService.SelectSingleNode("x:Price/x:Base/@AmountBeforeTax", xmlnsManager)?.InnerText.StrToDoubleDef(0) ?? 0; 
                     guestPrice.AmountAfterTax = nodeService.SelectSingleNode("x:Price/x:Base/@AmountAfterTax", xmlnsManager)?.InnerText.StrToDoubleDef(0) ?? 0; 
                 }
-                // The age code is inserted unquoted, so it only matches as a number; an empty code
-                // makes an invalid XPath.
-                var nodeAddGuestAmount = nodeService.SelectSingleNode("x:Price/x:AdditionalGuestAmounts/x:AdditionalGuestAmount[@AgeQualifyingCode=" + guestPrice.AgeQualifyingCode +"]",xmlnsManager);
+                // The age code is compared as text, outside the XPath.
+                var nodeAddGuestAmount = nodeService.SelectNodes("x:Price/x:AdditionalGuestAmounts/x:AdditionalGuestAmount", xmlnsManager).Cast<XmlNode>().FirstOrDefault(x => x.Attributes["AgeQualifyingCode"]?.Value == guestPrice.AgeQualifyingCode);
                 if( nodeAddGuestAmount != null)
                 {
                     guestPrice.AmountBeforeTax = nodeAddGuestAmount.SelectSingleNode("x:Amount/@AmountBeforeTax", xmlnsManager)?.InnerText.StrToDoubleDef(0) ?? 0; 	

@@ -160,7 +160,7 @@ namespace MelviTor.Synxis.Templates
                         WriteLiteral("</CityName>\r\n                                                    <PostalCode>");
                         Write(p.Customer.PostalCode);
                         WriteLiteral("</PostalCode>\r\n                                                    <CountryName");
-                        WriteAttribute("Code", " Code=\"", "\"", new[] { Tuple.Create("", (object)p.Customer.CountryName, false) });
+                        WriteAttribute("Code", " Code=\"", "\"", new[] { Tuple.Create("", (object)p.Customer.CountryCode, false) });
                         WriteLiteral(">");
                         Write(p.Customer.CountryName);
                         WriteLiteral("</CountryName>\r\n                                                </Address>\r\n\r\n                                                <TPA_Extensions></TPA_Extensions>\r\n                                            </Customer>\r\n                                        </Profile>\r\n                                    </ProfileInfo>\r\n");
@@ -207,7 +207,7 @@ namespace MelviTor.Synxis.Templates
                             WriteLiteral("                                                <PaymentCard");
                             WriteAttribute("CardNumber", " CardNumber=\"", "\"", new[] { Tuple.Create("", (object)paymentCard.CardNumber, false) });
                             WriteAttribute("SeriesCode", "\r\n                                                             SeriesCode=\"", "\"", new[] { Tuple.Create("", (object)paymentCard.SeriesCode, false) });
-                            WriteAttribute("CardType", "\r\n                                                             CardType=\"", "\"", new[] { Tuple.Create("", (object)paymentCard.CardCode, false) });
+                            WriteAttribute("CardCode", "\r\n                                                             CardCode=\"", "\"", new[] { Tuple.Create("", (object)paymentCard.CardCode, false) });
                             WriteAttribute("ExpireDate", "\r\n                                                             ExpireDate=\"", "\"", new[] { Tuple.Create("", (object)paymentCard.ExpireDate.ToString("yyMM"), false) });
                             WriteLiteral(">\r\n                                                    <CardHolderName>");
                             Write(paymentCard.CardHolderName);
