@@ -249,9 +249,10 @@ namespace MelviTor
         static void SendFile(FileInfo fileInfo)
         {
             LogHelper.LogInfoFormat(log, "Traitement du fichier: {0}", fileInfo.Name);
-            FileInfo dispatchedFileInfo = DirectoryScanner.Instance.MoveFileToProcessingDir(fileInfo);
+            FileInfo dispatchedFileInfo = null;
             try
             {
+                dispatchedFileInfo = DirectoryScanner.Instance.MoveFileToProcessingDir(fileInfo);
                 ReservitService rs = new ReservitService(dispatchedFileInfo.FullName);
                 object model = rs.Load((objectType, xmlDocument) =>
                 {
@@ -311,7 +312,8 @@ namespace MelviTor
             {
                 LogHelper.LogError(log, ex);
 
-                if (dispatchedFileInfo.Exists)
+                // A file that could not be moved to the processing folder stays where it was.
+                if (dispatchedFileInfo != null && dispatchedFileInfo.Exists)
                 {
                     DirectoryScanner.Instance.MoveFileToErrorDir(dispatchedFileInfo);
                 }

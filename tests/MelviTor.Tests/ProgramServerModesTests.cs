@@ -97,6 +97,21 @@ namespace MelviTor.Tests
         }
 
         [Fact]
+        public void Send_SendsAnInventoryWithoutInventoriesEmpty()
+        {
+            using (var server = new StandInServer())
+            {
+                Configure(server);
+                File.WriteAllText(work.Combine("ToSend", "empty.xml"), "<OTA_HotelInvCountNotifRQ xmlns=\"http://www.opentravel.org/OTA/2003/05\" />");
+
+                work.Run("-send", "empty.xml");
+
+                server.WaitFor("OTA_HotelInvCountNotifRQ");
+                Assert.Equal(new[] { "empty.xml", "req_empty.xml" }, Files("Sent"));
+            }
+        }
+
+        [Fact]
         public void Send_ToAnotherHotelIsRefused()
         {
             using (var server = new StandInServer())
@@ -134,6 +149,9 @@ namespace MelviTor.Tests
                 Export("rates.xml");
                 Export("inventory.xml");
                 File.WriteAllText(work.Combine("ToSend", "broken.xml"), "<broken>");
+                Export("rates.xml", "stuck.xml");
+                File.SetLastWriteTime(work.Combine("ToSend", "stuck.xml"), DateTime.Now.AddHours(-1));
+                Directory.CreateDirectory(work.Combine("Processing", "stuck.xml"));
 
                 work.Run("-sendall");
 
@@ -141,6 +159,7 @@ namespace MelviTor.Tests
                 server.WaitFor("stock DBL");
                 Assert.Equal(new[] { "inventory.xml", "rates.xml", "req_inventory.xml", "req_rates.xml" }, Files("Sent"));
                 Assert.Equal(new[] { "broken.xml" }, Files("Error"));
+                Assert.Equal(new[] { "stuck.xml" }, Files("ToSend"));
             }
         }
 
@@ -159,6 +178,30 @@ namespace MelviTor.Tests
                 Assert.Equal(3, Files("Incoming").Length);
                 Assert.Empty(Files("Processing"));
                 Assert.Contains("0 résa(s) trouvée(s)", work.Run("-mail", "103"));
+            }
+        }
+
+        [Fact]
+        public void Mail_AModificationWithItsPmsNumberTakesNoForcedId()
+        {
+            string pending = work.Combine("pending");
+            Directory.CreateDirectory(pending);
+            XDocument sample = XDocument.Load(Path.Combine(StandInServer.SamplesDir, "pending", "2-modify.xml"));
+            XNamespace ns = sample.Root.Name.Namespace;
+            XElement withPms = sample.Descendants(ns + "HotelResModify").Single();
+            withPms.AddAfterSelf(XElement.Parse(withPms.ToString().Replace("CRS2002", "CRS2005")));
+            withPms.Descendants(ns + "HotelReservationIDs").Single().Add(new XElement(ns + "HotelReservationID",
+                new XAttribute("ResID_Value", "PMS900"), new XAttribute("ResID_Source", "PMS"), new XAttribute("ResID_SourceContext", "PmsConfirmNumber")));
+            sample.Save(Path.Combine(pending, "modify.xml"));
+
+            using (var server = new StandInServer(pending))
+            {
+                Configure(server);
+
+                work.Run("-mail", "100");
+
+                server.WaitFor("réservation CRS2002 acquittée, numéro PMS PMS900");
+                server.WaitFor("réservation CRS2005 acquittée, numéro PMS 101");
             }
         }
 

@@ -44,9 +44,9 @@ namespace MelviTor.Synxis.Models
                 }
             }
 
-            // xn is used here even when it is null, and an Inventories element is required.
-            var nodelist = xn.SelectSingleNode("x:Inventories", nsmgr)
-                .SelectNodes("x:Inventory[x:StatusApplicationControl/@InvType='Category']", nsmgr);
+            // Without the expected root or an Inventories element the list stays empty.
+            var nodelist = xn?.SelectSingleNode("x:Inventories", nsmgr)
+                ?.SelectNodes("x:Inventory[x:StatusApplicationControl/@InvType='Category']", nsmgr);
             if (nodelist != null)
             {
                 foreach (XmlNode nodeInventory in nodelist)

@@ -29,7 +29,7 @@ namespace MelviTor.Synxis.Models
             // Only InvType "Type" is split; an absent InvType attribute throws here.
             if (node != null && node.Attributes["InvType"].Value == "Type")
             {
-                var s = node.Attributes["InvCode"].Value ?? "";
+                var s = node.Attributes["InvCode"]?.Value ?? "";
                 // "DBL-BAR" yields room type "DBL" and rate code "BAR"; a code without a dash
                 // leaves both null.
                 if (s.Contains("-") )

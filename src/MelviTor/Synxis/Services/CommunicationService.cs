@@ -265,8 +265,8 @@ namespace MelviTor.Synxis.Services
             var responseOTA = new MHotelGetMsgRS(result);
             LogHelper.LogInfoFormat(log, "{0} résa(s) trouvée(s)", responseOTA.HotelReservations.Count);
 
-            // lastId is the running PMS id, raised once for each acknowledged reservation so
-            // forced ids run in sequence.
+            // lastId is the running PMS id, raised once for each reservation acknowledged with a
+            // forced id, so forced ids run in sequence.
             int? lastId = lastResaId;
 
             // pour chaque Résa ...
@@ -296,10 +296,9 @@ namespace MelviTor.Synxis.Services
 
                         await AckResa(resa, forcedId);
 
-                        // The counter moves on after every successful ack, including ones that
-                        // used no forced id, so the numbering still matches the position in the
-                        // batch.
-                        if (lastId.HasValue) { lastId += 1; }
+                        // The counter moves on only after an ack that used a forced id, so no PMS
+                        // id is skipped.
+                        if (forcedId != null) { lastId += 1; }
                     }
 
                     // Make file as processed
@@ -403,9 +402,8 @@ namespace MelviTor.Synxis.Services
                     // response.
                     if (xmlResponse.SelectSingleNode("//x:Success", nsmgr) == null)
                     {
-                        // XmlElement.Value is always null, so this falls back to the full response
-                        // XML.
-                        var ex = new SynResponseValidationException(xmlResponse.SelectSingleNode("//x:Warning", nsmgr)?.Value ?? xmlResponse.InnerXml);
+                        // The warning text is reported, or the full response XML when there is none.
+                        var ex = new SynResponseValidationException(xmlResponse.SelectSingleNode("//x:Warning", nsmgr)?.InnerText ?? xmlResponse.InnerXml);
                         ex.Data.Add("content", xmlResponse.InnerXml);
                         throw ex;
                     }
