@@ -14,7 +14,7 @@ namespace SytaTro
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(ReservitService));
 
-        public FileInfo fileInfo { get; private set; }
+        public FileInfo fileInfo { get; set; }
         public ZalvarenObjectType objectType { get; private set; }
 
 
