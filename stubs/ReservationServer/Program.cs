@@ -114,6 +114,7 @@ namespace ReservationServer
                     if (CrsNumbers(resa).All(acknowledged.Contains))
                     {
                         pending.Remove(resa);
+                        acknowledged.ExceptWith(CrsNumbers(resa));
                     }
                     Console.WriteLine($"    réservation {crs} acquittée, numéro PMS {First(message, "HotelReservationID")?.GetAttribute("ResID_Value")}");
                     return $"<OTA_HotelResNotifRS xmlns=\"{OtaNs}\"><Success /></OTA_HotelResNotifRS>";
