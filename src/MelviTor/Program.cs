@@ -63,16 +63,16 @@ namespace MelviTor
 			// directory, not next to the executable.
 			string currentExeName = Path.GetFileNameWithoutExtension(System.Diagnostics.Process.GetCurrentProcess().ProcessName);
 			string log4NetFileName = $"{currentExeName}-log.xml";
-			FileInfo ff = new FileInfo(Path.Combine(Directory.GetCurrentDirectory(), log4NetFileName));
+			FileInfo log4NetFileInfo = new FileInfo(Path.Combine(Directory.GetCurrentDirectory(), log4NetFileName));
 
-			if (ff.Exists == false)
+			if (log4NetFileInfo.Exists == false)
 			{
 				Console.WriteLine(string.Format("Configuration introuvable ! {0}", log4NetFileName));
 			}
 
 			// Logging is configured even when the file is missing, so only the console line above
 			// reports that.
-			XmlConfigurator.Configure(ff);
+			XmlConfigurator.Configure(log4NetFileInfo);
 			log.Info("Démarrage de l'application.");
 			log.InfoFormat("args: {0}", string.Join(" ", args));
 
@@ -177,8 +177,8 @@ namespace MelviTor
 
                             foreach(MHotelReservation resa in hotelGetMsgRS.HotelReservations )
                             {
-								FileInfo unknowIFi = communicationService.ProcessResa(resa);
-								FileInfo targetFileInfo = DirectoryScanner.Instance.MoveFileToIncomingDir(unknowIFi);
+								FileInfo resaFileInfo = communicationService.ProcessResa(resa);
+								FileInfo targetFileInfo = DirectoryScanner.Instance.MoveFileToIncomingDir(resaFileInfo);
                                 LogHelper.LogInfoFormat(log, "Ecriture résa dans {0}", targetFileInfo.FullName);
                                 string numberPMS = null;
                                 // In test mode the PMS number is only simulated as last id plus

@@ -20,8 +20,8 @@ namespace SytaTro
         /// </summary>
         public static String ToDecimalPlacesString(this Double input, int decimalPlaces, bool multiply)
         {
-            var multipliyingFactor = Math.Pow(10, decimalPlaces);
-            var number = multiply ? input * multipliyingFactor : input / multipliyingFactor;
+            var multiplyingFactor = Math.Pow(10, decimalPlaces);
+            var number = multiply ? input * multiplyingFactor : input / multiplyingFactor;
             return string.Format(CultureInfo.CreateSpecificCulture("en-US"), "{0:0}", number);
         }
     }

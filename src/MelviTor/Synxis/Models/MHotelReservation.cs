@@ -600,9 +600,7 @@ namespace MelviTor.Synxis.Models
         {
             get
             {
-                var pmsResID = this.ResGlobalInfo?.HotelReservationIDs.Find(x => x.ResIDSource == "CRS" && x.ResIDSourceContext == "CrsConfirmNumber");
-
-                return pmsResID;
+                return this.ResGlobalInfo?.HotelReservationIDs.Find(x => x.ResIDSource == "CRS" && x.ResIDSourceContext == "CrsConfirmNumber");
             }
         }
 
@@ -610,9 +608,7 @@ namespace MelviTor.Synxis.Models
         {
             get
             {
-                var pmsResID = this.ResGlobalInfo?.HotelReservationIDs.Find(x => x.ResIDSource == "PMS" && x.ResIDSourceContext == "PmsConfirmNumber");
-
-                return pmsResID;
+                return this.ResGlobalInfo?.HotelReservationIDs.Find(x => x.ResIDSource == "PMS" && x.ResIDSourceContext == "PmsConfirmNumber");
             }
         }
 

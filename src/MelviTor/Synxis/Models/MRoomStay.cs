@@ -110,7 +110,7 @@ namespace MelviTor.Synxis.Models
                 {
                     var newrr = new MRoomRate() { RatePlanCode = item.Key.RatePlanCode, RoomTypeCode = item.Key.RoomTypeCode, NumberOfUnits = item.Key.NumberOfUnits, EffectiveDate=item.Key.EffectiveDate, ExpireDate=item.Key.ExpireDate };
                     rr.Add(newrr);
-                    var list2 = (from x in RoomRates where x.RatePlanCode == item.Key.RatePlanCode
+                    var groupRoomRates = (from x in RoomRates where x.RatePlanCode == item.Key.RatePlanCode
                                     && x.RoomTypeCode == item.Key.RoomTypeCode 
                                     && x.NumberOfUnits == item.Key.NumberOfUnits
                                     && DateTime.Compare(x.EffectiveDate, item.Key.EffectiveDate) == 0
@@ -118,12 +118,12 @@ namespace MelviTor.Synxis.Models
                                     select x)
                                     .Select( x => x);
 
-                    foreach (var item2 in list2)
+                    foreach (var roomRate in groupRoomRates)
                     {
-                        var range = new Range<DateTime>(item2.EffectiveDate, item2.ExpireDate);
+                        var range = new Range<DateTime>(roomRate.EffectiveDate, roomRate.ExpireDate);
 
                         // A nightly rate overlapping the range edge is dropped, not clipped.
-                        var rates = item2.Rates.Where( x => range.Includes(x.EffectiveDate) &&  range.Includes(x.ExpireDate)).Select( x => x);
+                        var rates = roomRate.Rates.Where( x => range.Includes(x.EffectiveDate) &&  range.Includes(x.ExpireDate)).Select( x => x);
                         if( rates.Count()> 0)
                             newrr.Rates.AddRange(rates);
                     }
