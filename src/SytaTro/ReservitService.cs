@@ -65,9 +65,7 @@ namespace SytaTro
                 throw new Exception(string.Format("Fichier non trouvé <{0}>", this.fileInfo.FullName));
             }
 
-            FileInfo canonicalized_fi = this.fileInfo;
-
-            XmlDocument doc = XmlHelper.LoadFileToXmlDocument(canonicalized_fi);
+            XmlDocument doc = XmlHelper.LoadFileToXmlDocument(this.fileInfo);
             ZalvarenObjectType act = DetectAction(doc);
             LogHelper.LogInfoFormat(log, "Action <{0}>", act.ToString());
             this.objectType = act;

@@ -69,11 +69,9 @@ namespace SytaTro
             if (value != null)
             {
                 CultureInfo provider = CultureInfo.CreateSpecificCulture("en-US");
-                string separator = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
                 var formattedValue = value.Replace(",", ".");
 
-                double.TryParse(formattedValue, out var number);
-                bool success = double.TryParse(formattedValue, NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, provider, out number);
+                bool success = double.TryParse(formattedValue, NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, provider, out var number);
                 if (success)
                 {
                     return number;
@@ -93,11 +91,9 @@ namespace SytaTro
             if (value != null)
             {
                 CultureInfo provider = CultureInfo.CreateSpecificCulture("en-US");
-                string separator = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
                 var formattedValue = value.Replace(",", ".");
 
-                double.TryParse(formattedValue, out var number);
-                bool success = double.TryParse(formattedValue, NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, provider, out number);
+                bool success = double.TryParse(formattedValue, NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, provider, out var number);
                 if (success)
                 {
                     var decimalPlacesValue = Math.Pow(10, decimalPlaces);

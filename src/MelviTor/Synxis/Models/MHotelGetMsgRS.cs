@@ -66,10 +66,9 @@ namespace MelviTor.Synxis.Models
                 // headers
                 var echoToken = resaModified.Attributes["EchoToken"]?.Value ?? "";
                 var stringDate = resaModified.Attributes["TimeStamp"]?.Value ?? "";
-                var timeStamp = new DateTime();
                 // Unlike the other blocks, a TimeStamp that cannot be read becomes
                 // DateTime.MinValue.
-                timeStamp = stringDate.StrToDateTimeDef(DateTime.MinValue);
+                var timeStamp = stringDate.StrToDateTimeDef(DateTime.MinValue);
 
                 var HotelResModifies = resaModified.SelectNodes("x:HotelResModifies/x:HotelResModify", nsmgr);
                 if (HotelResModifies != null)

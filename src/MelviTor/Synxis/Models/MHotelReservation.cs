@@ -164,7 +164,7 @@ namespace MelviTor.Synxis.Models
                 if (node.Attributes["PrimaryIndicator"] != null)
                 {
                     // Only the exact text "true" sets the flag, so "True" or "1" count as false.
-                    resGuest.PrimaryIndicator = node.Attributes["PrimaryIndicator"].Value == "true" ? true : false;
+                    resGuest.PrimaryIndicator = node.Attributes["PrimaryIndicator"].Value == "true";
                 }
 
                 var nodeDepartureTransport = node.SelectSingleNode("x:DepartureTransport/x:TransportInfo", xmlnsManager);
@@ -621,7 +621,7 @@ namespace MelviTor.Synxis.Models
             get
             {
                 // Sorts a copy so the order of ResGuests is not changed.
-                List<MelviTor.Synxis.Models.MHotelReservation.MResGuest> lstResGuests = this.ResGuests.ToList<MelviTor.Synxis.Models.MHotelReservation.MResGuest>();
+                List<MResGuest> lstResGuests = this.ResGuests.ToList();
                 lstResGuests.Sort((l, r) => {
                     return (l.Arrival?.Time ?? DateTime.MaxValue).CompareTo(r.Arrival?.Time ?? DateTime.MaxValue);
                 });
@@ -637,7 +637,7 @@ namespace MelviTor.Synxis.Models
         {
             get
             {
-                List<MelviTor.Synxis.Models.MHotelReservation.MResGuest> lstResGuests = this.ResGuests.ToList<MelviTor.Synxis.Models.MHotelReservation.MResGuest>();
+                List<MResGuest> lstResGuests = this.ResGuests.ToList();
                 lstResGuests.Sort((l, r) => {
                     return (l.Departure?.Time ?? DateTime.MinValue).CompareTo(r.Departure?.Time ?? DateTime.MinValue);
                 });

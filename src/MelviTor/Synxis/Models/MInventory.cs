@@ -42,8 +42,7 @@ namespace MelviTor.Synxis.Models
             // Only the part before the first dash is kept, e.g. "DBL-BAR" becomes "DBL".
             if (InvCode.Contains("-"))
             {
-                var tmp = InvCode.Split('-')[0];
-                InvCode = tmp;
+                InvCode = InvCode.Split('-')[0];
             }
 
             // Unparseable or absent dates leave Start at DateTime.MinValue rather than failing.

@@ -34,11 +34,9 @@ namespace MelviTor.Synxis.Models
                 // leaves both null.
                 if (s.Contains("-") )
                 {
-                    var tmp = s.Split('-');
-                    var invTypeCode = tmp[0];
-                    var rateCode = tmp[1];
-                    InvTypeCode = invTypeCode;
-                    RateCode = rateCode;
+                    var codes = s.Split('-');
+                    InvTypeCode = codes[0];
+                    RateCode = codes[1];
                 }
             }
 

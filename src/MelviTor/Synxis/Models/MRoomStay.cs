@@ -115,15 +115,14 @@ namespace MelviTor.Synxis.Models
                                     && x.NumberOfUnits == item.Key.NumberOfUnits
                                     && DateTime.Compare(x.EffectiveDate, item.Key.EffectiveDate) == 0
                                     && DateTime.Compare(x.ExpireDate, item.Key.ExpireDate) == 0
-                                    select x)
-                                    .Select( x => x);
+                                    select x);
 
                     foreach (var roomRate in groupRoomRates)
                     {
                         var range = new Range<DateTime>(roomRate.EffectiveDate, roomRate.ExpireDate);
 
                         // A nightly rate overlapping the range edge is dropped, not clipped.
-                        var rates = roomRate.Rates.Where( x => range.Includes(x.EffectiveDate) &&  range.Includes(x.ExpireDate)).Select( x => x);
+                        var rates = roomRate.Rates.Where( x => range.Includes(x.EffectiveDate) &&  range.Includes(x.ExpireDate));
                         if( rates.Count()> 0)
                             newrr.Rates.AddRange(rates);
                     }
@@ -186,7 +185,7 @@ namespace MelviTor.Synxis.Models
                     Description = node.SelectSingleNode("x:RoomDescription/@Name", xmlnsManager)?.InnerText ?? "",
                 };
                  if ( (node.Attributes["InvBlockCode"]?.Value ?? "") != "" )
-                    this.Groups.Add((node.Attributes["InvBlockCode"].Value));
+                    this.Groups.Add(node.Attributes["InvBlockCode"].Value);
                 this.RoomTypes.Add(roomType);
             } );
 

@@ -179,14 +179,13 @@ namespace MelviTor.Synxis.Services
 
             using (var client = new HttpClient())
             {
-                string url = LinkITConfig.Instance.EbXML.Url;
                 client.BaseAddress = new Uri(LinkITConfig.Instance.EbXML.Url);
                 // Accept is cleared and then set again, so the header holds a single value.
                 client.DefaultRequestHeaders.Accept.Clear();
 
                 var rqMsg = new HttpRequestMessage(
                     HttpMethod.Post,
-                    url
+                    LinkITConfig.Instance.EbXML.Url
                 );
                 rqMsg.Content = new StringContent(xmlContent.OuterXml);
 
@@ -333,9 +332,8 @@ namespace MelviTor.Synxis.Services
             // The template output is parsed first, so malformed XML fails here before anything is
             // written.
             docNotifResa.SavePrettify(filename);
-            var fi = new FileInfo(filename);
 
-            return fi;
+            return new FileInfo(filename);
         }
 
         private void ValidateResponseContent(XmlDocument xmlResponse)
