@@ -19,8 +19,8 @@ WriteLiteral("<OTA_HotelResNotifRQ\n    TimeStamp=\"");
 #line hidden
             WriteLiteral("\"\n    Version=\"4\"\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\n    <HotelReservations>\n        <HotelReservation>\n            <UniqueID");
 
-            WriteAttribute("Type", " Type=\"", "\"", new System.Tuple<string, object, bool>[]{System.Tuple.Create<string, object, bool>("", (object) Model.ResIDType, false)});
-            WriteAttribute("ID", " ID=\"", "\"", new System.Tuple<string, object, bool>[]{System.Tuple.Create<string, object, bool>("", (object) Model.UniqueID, false)});
+            WriteAttribute("Type", " Type=\"", "\"", new System.Tuple<string, object, bool>[]{System.Tuple.Create<string, object, bool>("", Model.ResIDType, false)});
+            WriteAttribute("ID", " ID=\"", "\"", new System.Tuple<string, object, bool>[]{System.Tuple.Create<string, object, bool>("", Model.UniqueID, false)});
 
 #line 8 "TplAckResa.cshtml"
 WriteLiteral(" ID_Context=\"CrsConfirmNumber\"");

@@ -17,7 +17,7 @@ namespace MelviTor.Synxis.Templates {
     <Messages>
         <Message");
             WriteAttribute("HotelCode", " HotelCode=\"", "\"", new System.Tuple<string, object, bool>[] {
-                System.Tuple.Create<string, object, bool>("", (object) Model.HotelCode, false)});
+                System.Tuple.Create<string, object, bool>("", Model.HotelCode, false)});
             WriteLiteral(@"
                  MessageType=""All""");
             WriteLiteral(" />\n    </Messages>\n</OTA_HotelGetMsgRQ>");

@@ -8,11 +8,11 @@ namespace MelviTor.Synxis.Templates {
         public override void Execute() {
             WriteLiteral("<OTA_HotelInvCountNotifRQ");
             WriteAttribute("EchoToken", " EchoToken=\"", "\"", new System.Tuple<string, object, bool>[] {
-                System.Tuple.Create<string, object, bool>("", (object) Model.EchoToken, false)});
+                System.Tuple.Create<string, object, bool>("", Model.EchoToken, false)});
             WriteLiteral(@"
                           PrimaryLangID=""fra""");
             WriteAttribute("TimeStamp", "\n                          TimeStamp=\"", "\"", new System.Tuple<string, object, bool>[] {
-                System.Tuple.Create<string, object, bool>("", (object) Model.TimeStamp.ToString("yyyy-MM-ddTHH:mm:sssZ"), false)});
+                System.Tuple.Create<string, object, bool>("", Model.TimeStamp.ToString("yyyy-MM-ddTHH:mm:sssZ"), false)});
             WriteLiteral(@"
                           Target=""Production""");
             WriteLiteral(@"
@@ -23,7 +23,7 @@ namespace MelviTor.Synxis.Templates {
                           xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance""");
             WriteLiteral(">\n    <Inventories");
             WriteAttribute("HotelCode", " HotelCode=\"", "\"", new System.Tuple<string, object, bool>[] {
-                System.Tuple.Create<string, object, bool>("", (object) Model.HotelCode, false)});
+                System.Tuple.Create<string, object, bool>("", Model.HotelCode, false)});
             WriteLiteral(">\n");
 
             if (Model.Inventories != null) {
@@ -31,19 +31,19 @@ namespace MelviTor.Synxis.Templates {
                     WriteLiteral("                <Inventory>\n                    " +
                         "<StatusApplicationControl");
                     WriteAttribute("Start", " Start=\"", "\"", new System.Tuple<string, object, bool>[] {
-                        System.Tuple.Create<string, object, bool>("", (object) inventory.Start.ToString("yyyy-MM-dd"), false)});
+                        System.Tuple.Create<string, object, bool>("", inventory.Start.ToString("yyyy-MM-dd"), false)});
                     WriteAttribute("End", "\n                                              " +
                         "End=\"", "\"", new System.Tuple<string, object, bool>[] {
-                        System.Tuple.Create<string, object, bool>("", (object) inventory.End.ToString("yyyy-MM-dd"), false)});
+                        System.Tuple.Create<string, object, bool>("", inventory.End.ToString("yyyy-MM-dd"), false)});
                     WriteAttribute("InvTypeCode", "\n                                              " +
                         "InvTypeCode=\"", "\"", new System.Tuple<string, object, bool>[] {
-                        System.Tuple.Create<string, object, bool>("", (object) inventory.InvCode, false)});
+                        System.Tuple.Create<string, object, bool>("", inventory.InvCode, false)});
                     WriteLiteral(" />\n                    <InvCounts>\n                        <Inv" +
                         "Count");
                     WriteAttribute("CountType", " CountType=\"", "\"", new System.Tuple<string, object, bool>[] {
-                        System.Tuple.Create<string, object, bool>("", (object) inventory.CountType, false)});
+                        System.Tuple.Create<string, object, bool>("", inventory.CountType, false)});
                     WriteAttribute("Count", " Count=\"", "\"", new System.Tuple<string, object, bool>[] {
-                        System.Tuple.Create<string, object, bool>("", (object) inventory.Count, false)});
+                        System.Tuple.Create<string, object, bool>("", inventory.Count, false)});
                     WriteLiteral(" />\n                    </InvCounts>\n                </Inventory>" +
                         "\n");
                 }

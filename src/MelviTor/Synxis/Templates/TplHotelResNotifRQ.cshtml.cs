@@ -48,7 +48,7 @@ namespace MelviTor.Synxis.Templates
                     WriteLiteral("\"\r\n                                              ExpireDate=\"");
                     Write(rtr.ExpireDate.ToString("yyyy-MM-dd"));
                     WriteLiteral("\"\r\n                                              NumberOfUnits=\"");
-                    Write((object)rtr.NumberOfUnits);
+                    Write(rtr.NumberOfUnits);
                     WriteLiteral("\"\r\n                                              RoomTypeCode=\"");
                     Write(rtr.Reservit_RoomTypeCode);
                     WriteLiteral("\">\r\n                                        <Rates>\r\n");
