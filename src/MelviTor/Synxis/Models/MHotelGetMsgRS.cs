@@ -46,10 +46,10 @@ namespace MelviTor.Synxis.Models
                     timeStamp = dtParsedTs;
                 }
 
-                var HotelReservations = nodeMainHotelResNotifRQ.SelectNodes("x:HotelReservations/x:HotelReservation", nsmgr);
-                if (HotelReservations != null)
+                var nodeHotelReservations = nodeMainHotelResNotifRQ.SelectNodes("x:HotelReservations/x:HotelReservation", nsmgr);
+                if (nodeHotelReservations != null)
                 {
-                    foreach (XmlElement nodeFrom in HotelReservations)
+                    foreach (XmlElement nodeFrom in nodeHotelReservations)
                     {
                         var mHotelReservation = new MHotelReservation(nodeFrom, ReservitStatus.Initiate);
                         mHotelReservation.EchoToken = echoToken;
@@ -70,10 +70,10 @@ namespace MelviTor.Synxis.Models
                 // DateTime.MinValue.
                 var timeStamp = stringDate.StrToDateTimeDef(DateTime.MinValue);
 
-                var HotelResModifies = resaModified.SelectNodes("x:HotelResModifies/x:HotelResModify", nsmgr);
-                if (HotelResModifies != null)
+                var nodeHotelResModifies = resaModified.SelectNodes("x:HotelResModifies/x:HotelResModify", nsmgr);
+                if (nodeHotelResModifies != null)
                 {
-                    foreach (XmlElement nodeFrom in HotelResModifies)
+                    foreach (XmlElement nodeFrom in nodeHotelResModifies)
                     {
                         var mHotelReservation = new MHotelReservation(nodeFrom, ReservitStatus.Modify);
                         mHotelReservation.EchoToken = echoToken;
@@ -84,10 +84,10 @@ namespace MelviTor.Synxis.Models
             }
 
             // Gère les résa annulées
-            var HotelReservationCancels = doc.SelectNodes("//x:OTA_CancelRQ", nsmgr);
-            if (HotelReservationCancels != null)
+            var nodeCancels = doc.SelectNodes("//x:OTA_CancelRQ", nsmgr);
+            if (nodeCancels != null)
             {
-                foreach (XmlElement resaCancel in HotelReservationCancels)
+                foreach (XmlElement resaCancel in nodeCancels)
                 {
                     // il semblerait qu'internet cancel toutes les résa, même les autres hotels
                     // on ajoute un critère pour les séparer
